@@ -1,0 +1,7 @@
+namespace VisualRibbonEditor
+{
+    public enum ResourceType
+    {
+        Image
+    }
+}
