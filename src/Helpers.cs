@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -28,7 +27,7 @@ namespace VisualRibbonEditor
 
         public static string GetLocLabelTextById(string id, string languageCode)
         {
-            var title = GetLocLabelTitles(id).FirstOrDefault(x => AttributeValue(x, "languagecode") == languageCode);
+            var title = GetLocLabelTitle(id, languageCode);
             return (title == null) ? string.Empty : AttributeValue(title, "description");
         }
 
@@ -37,7 +36,7 @@ namespace VisualRibbonEditor
         /// </summary>
         public static void SetLocLabelTextById(string id, string languageCode, string text)
         {
-            var title = GetLocLabelTitles(id).FirstOrDefault(x => AttributeValue(x, "languagecode") == languageCode);
+            var title = GetLocLabelTitle(id, languageCode);
             if (title == null)
             {
                 var locLabels = MainWindow.CurrentSolution.RibbonDiffXml.Element("LocLabels");
@@ -74,11 +73,12 @@ namespace VisualRibbonEditor
             return MainWindow.CurrentSolution.RibbonDiffXml.Descendants("CustomActions").First();
         }
 
-        private static IEnumerable<XElement> GetLocLabelTitles(string id)
+        private static XElement GetLocLabelTitle(string id, string languageCode)
         {
             return MainWindow.CurrentSolution.RibbonDiffXml.Elements("LocLabels").Elements("LocLabel")
                 .Where(x => AttributeValue(x, "Id") == id)
-                .Elements("Titles").Elements("Title");
+                .Elements("Titles").Elements("Title")
+                .FirstOrDefault(x => AttributeValue(x, "languagecode") == languageCode);
         }
     }
 }
