@@ -15,11 +15,13 @@ namespace VisualRibbonEditor
         public List<string> ProvisionedLanguages { get; private set; }
         public XElement RibbonDiffXml { get; private set; }
         public XElement Ribbon { get; private set; }
+        public XElement WebResources { get; private set; }
 
         public Solution(Organization organization, string entityName)
         {
             var export = organization.ExportSolution();
             this.ProvisionedLanguages = export.Element("Languages").Elements("Language").Select(x => x.Value).ToList();
+            this.WebResources = export.Element("WebResources");
 
             // Entity names in the export are schema names, e.g. "Account" for "account".
             var entity = export.Element("Entities").Elements("Entity")

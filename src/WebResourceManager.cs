@@ -15,12 +15,12 @@ namespace VisualRibbonEditor
         };
 
         /// <summary>
-        /// Names of the organization's web resources of the given kind, without prefix.
+        /// Names of the solution export's web resources of the given kind, without prefix.
         /// </summary>
         public static List<string> GetWebResourceNames(ResourceType type)
         {
             var typeCodes = WebResourceTypes[type];
-            return Connection.CurrentConnection.Organization.ExportSolution().Element("WebResources").Elements("WebResource")
+            return MainWindow.CurrentSolution.WebResources.Elements("WebResource")
                 .Where(x => typeCodes.Contains(x.Element("WebResourceType").Value))
                 .Select(x => x.Element("Name").Value)
                 .ToList();
