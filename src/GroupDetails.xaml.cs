@@ -320,7 +320,7 @@ namespace VisualRibbonEditor
             
             foreach (string attribute in attributes)
             {
-                string attributeValue = Helpers.AttributeValue(this._sourceElement, attribute);
+                string attributeValue = Helpers.AttributeValue(this._sourceElement, attribute) ?? string.Empty;
 
                 if (attributeValue.StartsWith("$LocLabels:"))
                 {
