@@ -205,9 +205,9 @@ namespace VisualRibbonEditor
             // If there are 2 layouts, return those in the proper order          
             if (template.Elements("Layout").Count() >= 2)
             {
-                string surface = Helpers.AttributeValue(template.Elements("Layout").First(), "Title");
-                string galleryNode = Helpers.AttributeValue(template.Elements("Layout").Last(), "Title");
-                return new string[] {surface, galleryNode};
+                string firstLayout = Helpers.AttributeValue(template.Elements("Layout").First(), "Title");
+                string lastLayout = Helpers.AttributeValue(template.Elements("Layout").Last(), "Title");
+                return new string[] {firstLayout, lastLayout};
             }
 
             // If there is only one layout, return that
