@@ -559,7 +559,7 @@ namespace VisualRibbonEditor
             BrowseForImage(Image32TextBox, "Image32by32Popup");
         }
 
-        private void BrowseForImage(AutoCompleteBox acBox, string elementName)
+        private void BrowseForImage(AutoCompleteBox acBox, string attributeName)
         {
             var currentResource = acBox.Text;
             if (string.IsNullOrWhiteSpace(currentResource))
@@ -577,7 +577,7 @@ namespace VisualRibbonEditor
                 if (result != null)
                 {
                     acBox.Text = "$webresource:" + result.ToString();
-                    this.UpdateImage(acBox, elementName);
+                    this.UpdateImage(acBox, attributeName);
                 }
             });
 
