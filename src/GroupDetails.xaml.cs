@@ -508,8 +508,7 @@ namespace VisualRibbonEditor
             var id = this._sourceElement.Attribute("Id").Value;
             var customActionsElement = MainWindow.CurrentSolution.RibbonDiffXml.Descendants("CustomActions").First();
 
-            var diffGroup = customActionsElement.Descendants("Group").Where(x => x.Attribute("Id").Value == id).FirstOrDefault();
-            return diffGroup;
+            return customActionsElement.Descendants("Group").Where(x => x.Attribute("Id").Value == id).FirstOrDefault();
         }
         #endregion
 
