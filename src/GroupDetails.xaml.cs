@@ -506,7 +506,7 @@ namespace VisualRibbonEditor
         private XElement GetDiffGroup()
         {
             var id = this._sourceElement.Attribute("Id").Value;
-            var customActionsElement = MainWindow.CurrentSolution.RibbonDiffXml.Descendants("CustomActions").First();
+            var customActionsElement = Helpers.GetCustomActions();
 
             return customActionsElement.Descendants("Group").Where(x => x.Attribute("Id").Value == id).FirstOrDefault();
         }
